@@ -61,10 +61,12 @@ public class CorridorController : MonoBehaviour {
 
 	public void UpdateActivePortals()
     {
+        levelCtrl.UpdateActivePortals(this);
     }
 
     public void SetPortalsActive(bool active )
     {
+        foreach (Transform doorFrame in doorFrames) doorFrame.GetComponent<DoorController>().SetPortalRenderActive(active);
     }
 
     /// <summary>
