@@ -12,6 +12,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using VideoGlitches;
 
 Scenes.Register();
 Host.Start("CompanyTitle");
@@ -59,6 +60,7 @@ static KeyCode Key(string word) => Enum.Parse<KeyCode>(word, true);
 static void Look()
 {
     Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+    Console.WriteLine("cursor: " + (Cursor.lockState == CursorLockMode.Locked ? "locked" : "free"));
     var fader = GameObject.Find("ScreenFader")?.GetComponent<Image>();
     if (fader != null) Console.WriteLine("fader: " + (fader.enabled ? fader.color.ToString() : "clear"));
     var playDemo = GameObject.Find("PlayDemo");
@@ -88,5 +90,9 @@ static void Look()
     }
     Console.WriteLine("player: " + GameObject.Find("Player").transform.position);
     var echo = GameObject.Find("TheEcho");
+    var camera = GameObject.Find("Main Camera");
+    var shift = camera.GetComponent<VideoGlitchShift>();
+    if (shift.amplitude > 0)
+        Console.WriteLine($"glitch: shift {shift.amplitude:0.00}, spectrum offset {camera.GetComponent<VideoGlitchSpectrumOffset>().strength:0.00}, loop volume {camera.GetComponent<AudioSource>().volume:0.00}");
     Console.WriteLine("echo: " + (echo.transform.Find("character/Suit").GetComponent<Renderer>().enabled ? echo.transform.position.ToString() : "hidden"));
 }

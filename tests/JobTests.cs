@@ -266,20 +266,18 @@ public class JobTests : GameTest
     public void HudFadesEachMessageInAndOutAndANewOneHidesTheLast()
     {
         Load("Alpha Go");
-        Wait(0.1f);
-        var hud = Get<HudController>("Hud");
         var canvas = Get<CanvasGroup>("Hud");
-        hud.ShowLevelStart("Alpha Go", "", 1);
-        Wait(0.5f);
-        Assert.Equal(1, canvas.alpha);
-        hud.ShowFirstBreachMessage();
-        Assert.False(Shown("LevelTitle"));
-        Assert.True(Shown("FirstBreachMessageTitle"));
-        Wait(1.5f);
-        Assert.Equal(1, canvas.alpha);
-        Wait(1);
+        Wait(0.9f);
+        Assert.True(Shown("StartMessageTitle"));
         Assert.Equal(0, canvas.alpha);
-        Assert.False(hud.enabled);
+        Wait(0.6f);
+        Assert.Equal(1, canvas.alpha);
+        Wait(1.4f);
+        Assert.Equal(0, canvas.alpha);
+        Assert.False(Get<HudController>("Hud").enabled);
+        PassStart();
+        Assert.False(Shown("StartMessageTitle"));
+        Assert.True(Shown("LevelTitle"));
     }
 
     [Fact]
