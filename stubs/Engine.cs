@@ -145,7 +145,6 @@ namespace UnityEngine
         public Vector3 deltaPosition => Vector3.zero;
 
         public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
-        public void SetFloat(string name, float value) => parameters[name] = value;
 
         /// <summary>Moves the value toward the target, reaching it over dampTime.</summary>
         public void SetFloat(string name, float value, float dampTime, float deltaTime)

@@ -96,7 +96,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One fixed step: a trigger and another collider that overlap, one of them on an object with a
-        /// Rigidbody, send OnTriggerEnter to both objects once, and OnTriggerExit when they part.
+        /// Rigidbody, send OnTriggerEnter to both objects once, and OnTriggerExit when they part, or
+        /// when one of the two is disabled (to the objects that are still active).
         /// </summary>
         internal static void Step()
         {
