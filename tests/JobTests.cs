@@ -109,6 +109,11 @@ public class JobTests : GameTest
     public void QuitFadesToTheTitleScreenAndClearsTheFirstBreach()
     {
         Load("Alpha Go");
+        Press(KeyCode.Escape);
+        Click("Quit");
+        Wait(1);
+        Assert.Equal("TitleScreen", Scene);
+        Load("Alpha Go");
         PassStart();
         Until(() => EchoShown);
         Assert.Equal(1, Count("[sound] echo start"));
