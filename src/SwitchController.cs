@@ -40,9 +40,9 @@ public class SwitchController : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Any collider sets triggered, but only the Player raises the event, so a non-player
-        // inside blocks the player's entry event.
-        if (!triggered)
+        // Only the Player sets triggered, so a non-player inside does not block the player's
+        // entry event.
+        if (!triggered && other.gameObject.tag == "Player")
         {
             triggered = true;
             if (other.gameObject.tag == "Player" && OnPlayerSwitchTriggered != null)
@@ -56,7 +56,7 @@ public class SwitchController : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (triggered)
+        if (triggered && other.gameObject.tag == "Player")
         {
             triggered = false;
             if (other.gameObject.tag == "Player" && OnPlayerSwitchTriggered != null)

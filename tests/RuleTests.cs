@@ -35,7 +35,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void WalkingThroughASwitchTogglesOnlyOnEntering()
+    public void WalkingThroughASwitchTogglesOnlyOnEnteringAndTheEchoOnItBlocksNoEntry()
     {
         Load("Alpha Go");
         PassStart();
@@ -43,6 +43,9 @@ public class RuleTests : GameTest
         Assert.Equal(1, Count("[sound] switch trigger"));
         Assert.False(A.IsDoorLocked());
         Assert.True(D.IsDoorLocked());
+        Until(() => EchoShown && Echo.position.z > 5.05f);
+        Until(() => Player.position.z < 6.9f, KeyCode.S);
+        Assert.Equal(2, Count("[sound] switch trigger"));
     }
 
     [Fact]
