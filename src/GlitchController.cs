@@ -69,6 +69,7 @@ public class GlitchController : MonoBehaviour
 
     public static void Burst(float duration, float intensity) {
         burstDuration = duration;
+        burstIntensity = intensity;
         SoundEffects.playSound(glitches[Random.Range(0, glitches.Length)]);
     }
 

@@ -14,7 +14,7 @@ public class TitleScreenController : MonoBehaviour {
         Cursor.lockState = CursorLockMode.None;
         
         this.playDemoButton = this.transform.Find("ButtonContainer/PlayDemo").GetComponent<Button>();
-        this.fader = this.transform.parent.Find("ScreenFader").GetComponent<Fader>();
+        this.fader = this.transform.parent.Find("ScreenFader")?.GetComponent<Fader>();
 
         this.playDemoButton.onClick.AddListener(() => {
             Debug.Log("START BUTTON CLICKED");
