@@ -45,7 +45,7 @@ public class SwitchController : MonoBehaviour
         if (!triggered && other.gameObject.tag == "Player")
         {
             triggered = true;
-            if (other.gameObject.tag == "Player" && OnPlayerSwitchTriggered != null)
+            if (OnPlayerSwitchTriggered != null)
             {
                 enterPosition = other.transform.position;
                 audioSource.PlayOneShot(SoundEffects.getAudioClip("switch trigger"));
@@ -59,7 +59,7 @@ public class SwitchController : MonoBehaviour
         if (triggered && other.gameObject.tag == "Player")
         {
             triggered = false;
-            if (other.gameObject.tag == "Player" && OnPlayerSwitchTriggered != null)
+            if (OnPlayerSwitchTriggered != null)
             {
                 // Exiting fires a second event unless the player walked through, so stepping in
                 // and back out fires twice.
