@@ -28,7 +28,6 @@ public class EchoController : MonoBehaviour
     /// </summary>
     private static float defaultStartTime = 10f;
 
-    private const float kHalf = 0.5f;
     public float minStartTime = 2f;
     public float startTime = 4f;
     public float speed = 2f;
@@ -177,7 +176,6 @@ public class EchoController : MonoBehaviour
             currentMoveDir = movementChange.normalized;
             // Facing only changes when the echo moves, so standing still keeps the last direction.
             if (currentMoveDir != Vector3.zero) {
-                float y = transform.rotation.y;
                 currentT.rotation = Quaternion.LookRotation(currentMoveDir, Vector3.up);
                 transform.rotation = currentT.rotation;
             }
