@@ -108,7 +108,7 @@ public class GameController : MonoBehaviour {
         // pause.
         countDownTimer -= Time.deltaTime;
         if (countDownTimer > 0 && !isGameFinished) {
-            var countDownTimerMinutes = Mathf.Floor((countDownTimer) / 60);
+            var countDownTimerMinutes = Mathf.Floor(countDownTimer / 60);
             var countDownTimerSeconds = countDownTimer - (countDownTimerMinutes * 60);
             var countDownTimerSecString = countDownTimerSeconds.ToString("00");
             // The "00" format rounds, so 59.7 s left gives minutes 0 and seconds "60"; this shows
@@ -153,7 +153,7 @@ public class GameController : MonoBehaviour {
         for (int i = 0; i < levelNames.Count; i++) {
             // If the active scene matches no entry in levelNames, no level is set up and no start
             // event is raised.
-            if (levelNames[i]+string.Empty == activeScene+string.Empty) {
+            if (levelNames[i] == activeScene) {
                 currentLevelIndex = i;
                 SetupCurrentLevel();
                 NewLevelStarted();
@@ -164,13 +164,13 @@ public class GameController : MonoBehaviour {
                     SoundEffects.playSound("level complete");
                     hudCtrl.ShowLevelComplete(currentLevel.name, levelNamesChinese[currentLevelIndex], currentLevelIndex + 1);
                     if (currentLevelIndex == 2) {
-                        controlsInfo.ShowRun(3, 3.5f);
+                        controlsInfo.ShowRun(3, ControlsInfoController.DISPLAY_TIME);
                     }
                 }
                 else if (currentLevelIndex == 0) {
                     hudCtrl.ShowStartMessage();
-                    controlsInfo.ShowMove(3.1f, 3.5f);
-                    controlsInfo.ShowLook(3.2f, 3.5f);
+                    controlsInfo.ShowMove(3.1f, ControlsInfoController.DISPLAY_TIME);
+                    controlsInfo.ShowLook(3.2f, ControlsInfoController.DISPLAY_TIME);
                     // Entering the first level starts a new run, so the countdown and the restart
                     // hint are reset.
                     countDownTimer = demoTime;
@@ -226,7 +226,7 @@ public class GameController : MonoBehaviour {
     void OnDeadlockDetected () {
         if (!restartControlInfoShowed) {
             restartControlInfoShowed = true;
-            controlsInfo.ShowRestart(1f, 3.5f);
+            controlsInfo.ShowRestart(1f, ControlsInfoController.DISPLAY_TIME);
         }
     }
 
