@@ -27,13 +27,11 @@ public class BlockController : MonoBehaviour {
 	/// </summary>
 	public static string GetBlockGameObjectName(int row, int col)
 	{
-		string str = "block_" + (row).ToString() + "-" + (col).ToString();
-		return str;
+		return "block_" + row.ToString() + "-" + col.ToString();
 	}
 
 	public static string GetSideGameObjectName(string position)
 	{
-		string str = "side_" + position;
-		return str;
+		return "side_" + position;
 	}
 }
