@@ -27,8 +27,8 @@ public class Fader : MonoBehaviour
 
     public void FadeOut(Color color, float speed, string sceneName = "") {
         fadeSpeed = speed;
-        // The coroutine is started by name, so "FadeToColor" must match the method.
         toSceneName = sceneName;
+        // The coroutine is started by name, so "FadeToColor" must match the method.
         StartCoroutine("FadeToColor", color);
         Debug.Log("Attempting to load: "+sceneName);
     }
